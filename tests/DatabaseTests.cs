@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
 using Xunit;
 
 namespace MARViN.Tests
@@ -17,6 +21,60 @@ namespace MARViN.Tests
         {
             Assert.True(fixture.Created);
             Assert.False(ChatterBotDA.CreateDatabase());
+            Assert.Throws<SQLiteException>(() => ChatterBotDA.CreateTables());
+        }
+
+        [Fact]
+        public void GreetingsAreKeptWithTheirActiveFlag()
+        {
+            Assert.True(ChatterBotDA.AddToGeetings("Hello there", true));
+            Assert.True(ChatterBotDA.AddToGeetings("Go away", false));
+
+            Assert.True(ChatterBotDA.CheckGreetingDatabase("Hello there"));
+            Assert.False(ChatterBotDA.CheckGreetingDatabase("hello there"));
+            Assert.Contains("Hello there", ChatterBotDA.GetActiveGreetings());
+            Assert.DoesNotContain("Go away", ChatterBotDA.GetActiveGreetings());
+            Assert.Single(ChatterBotDA.LoadGeetingsDataView().Select("text = 'Go away'"));
+
+            Assert.True(ChatterBotDA.DeleteFromGeetings("Hello there"));
+            Assert.True(ChatterBotDA.DeleteFromGeetings("Go away"));
+            Assert.False(ChatterBotDA.CheckGreetingDatabase("Hello there"));
+            Assert.Empty(ChatterBotDA.LoadGeetingsDataView().Select("text = 'Go away'"));
+        }
+
+        [Fact]
+        public void RandomGreetingPicksAnActiveGreetingWithTheTimeOfDay()
+        {
+            ChatterBotDA.AddToGeetings("Good [TimeOfDay] commander", true);
+            ChatterBotDA.AddToGeetings("Go away", false);
+
+            for (int i = 0; i < 20; i++)
+            {
+                Assert.Equal("Good " + ChatterBotDA.GetTimeOfDay() + " commander", ChatterBotDA.randomGreeting());
+            }
+
+            ChatterBotDA.DeleteFromGeetings("Good [TimeOfDay] commander");
+            ChatterBotDA.DeleteFromGeetings("Go away");
+        }
+
+        [Fact]
+        public void DictionaryWordsAreKeptOncePerText()
+        {
+            Assert.True(ChatterBotDA.AddToDictionaryDatabase("BRB", "be right back", true));
+            Assert.Throws<Exception>(() => ChatterBotDA.AddToDictionaryDatabase("BRB", "again", true));
+            Assert.True(ChatterBotDA.UpdateToDictionaryDatabase("BRB", "be right back soon", true));
+            Assert.True(ChatterBotDA.AddToDictionaryDatabase("afk", "away from keyboard", false));
+
+            DataRow[] rows = ChatterBotDA.LoadDictionaryDataView().Select("text = 'BRB'");
+            Assert.Equal("be right back soon", Assert.Single(rows)["speech"]);
+            Assert.True(ChatterBotDA.CheckDictionaryDatabase("afk"));
+            Dictionary<string, string> dic = ChatterBotDA.LoadDictionary();
+            Assert.Equal("be right back soon", dic["brb"]);
+            Assert.False(dic.ContainsKey("afk"));
+
+            Assert.True(ChatterBotDA.DeleteFromDictionary("BRB"));
+            Assert.True(ChatterBotDA.DeleteFromDictionary("afk"));
+            Assert.False(ChatterBotDA.CheckDictionaryDatabase("BRB"));
         }
     }
 }

@@ -35,8 +35,8 @@ namespace MARViN
         private static string filename = "ChatterBotMaster.sqlite";
         private static string strConn = "Data Source=ChatterBotMaster.sqlite;Version=3;";
         /// <summary>
-        /// Most methods below overwrite this shared field with their own connection inside a using
-        /// block, so afterwards it refers to a disposed connection.
+        /// Each method below sets this shared field to a connection of its own inside a using block,
+        /// so between calls it refers to a disposed connection.
         /// </summary>
         private static SQLiteConnection m_dbConnection = new SQLiteConnection(strConn);
         protected DataSet ds;
@@ -101,15 +101,27 @@ namespace MARViN
 
         public static bool CreateTables()
         {
-            // Creates the table named user with two columns; running it again when the table
-            // exists makes ExecuteNonQuery throw.
+            // Creates the user table with its columns, the Users view over it, and the Greetings
+            // and Dictionary tables; running it again when they exist makes ExecuteNonQuery throw.
             string SQL = "create table user (name varchar(20), level int)";
 
-            SQLiteCommand command = new SQLiteCommand(SQL, m_dbConnection);
-            m_dbConnection.Open();
-            command.ExecuteNonQuery();
+            using (m_dbConnection = new SQLiteConnection(strConn))
+            {
+                SQLiteCommand command = new SQLiteCommand(SQL, m_dbConnection);
+                m_dbConnection.Open();
+                command.ExecuteNonQuery();
 
-            m_dbConnection.Close();
+                // Text is the Dictionary key, so UpdateToDictionaryDatabase's REPLACE replaces a row.
+                command.CommandText = "alter table user add column speech varchar(20); " +
+                    "alter table user add column speechLevel int; alter table user add column mins int; " +
+                    "alter table user add column score int; alter table user add column active int; " +
+                    "create view Users as select * from user; " +
+                    "create table Greetings (text varchar(255), active int); " +
+                    "create table Dictionary (text varchar(255) primary key, speech varchar(255), active int)";
+                command.ExecuteNonQuery();
+
+                m_dbConnection.Close();
+            }
 
 
             return true;
@@ -223,8 +235,7 @@ namespace MARViN
             int activeValue = 1;
             if (!active) { activeValue = 0; }
 
-            // Plain INSERT, so adding the same text twice stores two rows unless the table forbids
-            // it.
+            // Plain INSERT: text is the table's primary key, so adding the same text twice throws.
             string insertSQL = "INSERT INTO Dictionary (text, speech, active)  VALUES (@text, @speech, @active)";
             using (m_dbConnection = new SQLiteConnection(strConn))
             {
@@ -257,8 +268,8 @@ namespace MARViN
             int activeValue = 1;
             if (!active) { activeValue = 0; }
 
-            // SQLite REPLACE removes a row only when a unique or primary key constraint conflicts.
-            // Without one on text, this adds another row.
+            // SQLite REPLACE removes a row only when a unique or primary key constraint conflicts;
+            // text is the key, so this replaces the row with the same text.
             string insertSQL = "REPLACE INTO Dictionary (text, speech, active)  VALUES (@text, @speech, @active)";
             using (m_dbConnection = new SQLiteConnection(strConn))
             {
@@ -443,7 +454,7 @@ namespace MARViN
         {
 
             DataTable dt = new DataTable();
-            // Reads the Users table, while the user methods below read user.
+            // Reads the Users view over the user table that the user methods below read.
             string _readSQL = "SELECT * FROM Users ORDER BY name";
             using (m_dbConnection = new SQLiteConnection(strConn))
             {
