@@ -76,5 +76,36 @@ namespace MARViN.Tests
             Assert.True(ChatterBotDA.DeleteFromDictionary("afk"));
             Assert.False(ChatterBotDA.CheckDictionaryDatabase("BRB"));
         }
+
+        [Fact]
+        public void UsersWrittenToTheTableAreRead()
+        {
+            using (SQLiteConnection connection = new SQLiteConnection("Data Source=ChatterBotMaster.sqlite;Version=3;"))
+            {
+                connection.Open();
+                SQLiteCommand command = new SQLiteCommand("INSERT INTO user (name, level, speech, speechLevel, mins, score, active) " +
+                    "VALUES (@name, @level, @speech, 2, 90, 300, @active)", connection);
+                foreach (string name in new[] { "zed", "amy" })
+                {
+                    command.Parameters.Clear();
+                    command.Parameters.AddWithValue("@name", name);
+                    command.Parameters.AddWithValue("@level", name == "amy" ? 4 : 1);
+                    command.Parameters.AddWithValue("@speech", name.ToUpper());
+                    command.Parameters.AddWithValue("@active", name == "amy" ? 1 : 0);
+                    command.ExecuteNonQuery();
+                }
+            }
+
+            User amy = ChatterBotDA.GetUser("amy");
+            Assert.Equal(new object[] { "amy", "AMY", 4, 2, 90, 300, true },
+                new object[] { amy.name, amy.spokenName, amy.userLevel, amy.speechLevel, amy.time, amy.score, amy.active });
+            Assert.False(ChatterBotDA.GetUser("zed").active);
+            Assert.Null(ChatterBotDA.GetUser("nobody"));
+            Assert.Equal(new[] { 1, 4 }, ChatterBotDA.GetUsers().ConvertAll(u => u.userLevel));
+            Assert.Equal(new[] { "zed", "amy" }, ChatterBotDA.GerUsers().ConvertAll(u => u.name));
+            DataTable users = ChatterBotDA.LoadUsersDataView();
+            Assert.Equal("amy", users.Rows[0]["name"]);
+            Assert.Equal("zed", users.Rows[1]["name"]);
+        }
     }
 }

@@ -539,7 +539,7 @@ namespace MARViN
                         _userData.spokenName = (string)r["speech"];
                         // Direct casts need each column to come back as exactly the cast type, or
                         // the catch ends the read.
-                        _userData.userLevel = (int)r["userlevel"];
+                        _userData.userLevel = (int)r["level"];
                         _userData.speechLevel = (int)r["speechLevel"];
                         _userData.time = (int)r["mins"];
                         _userData.score = (int)r["score"];
@@ -580,13 +580,12 @@ namespace MARViN
                         User user = new User();
                         user.name = Convert.ToString(r["name"]);
                         user.spokenName = Convert.ToString(r["speech"]);
-                        // Each column is cast to string first, so it must be stored as text. Int16
-                        // limits values to -32768..32767, and a larger value throws.
-                        user.userLevel = Convert.ToInt16((string)(r["userLevel"]));
-                        user.speechLevel = Convert.ToInt16((string)(r["speechLevel"]));
-                        user.time = Convert.ToInt16((string)(r["mins"]));
-                        user.score = Convert.ToInt16((string)(r["score"]));
-                        int active = Convert.ToInt16((string)(r["active"]));
+                        // Int16 limits values to -32768..32767, and a larger value throws.
+                        user.userLevel = Convert.ToInt16(r["level"]);
+                        user.speechLevel = Convert.ToInt16(r["speechLevel"]);
+                        user.time = Convert.ToInt16(r["mins"]);
+                        user.score = Convert.ToInt16(r["score"]);
+                        int active = Convert.ToInt16(r["active"]);
                         user.active = false;
                         if (active == 1) { user.active = true; };
                         _userData.Add(user);
