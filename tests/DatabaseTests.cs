@@ -78,6 +78,23 @@ namespace MARViN.Tests
         }
 
         [Fact]
+        public void EditedDictionaryIsWrittenBack()
+        {
+            ChatterBotDA.AddToDictionaryDatabase("lol", "laughing out loud", true);
+            Dictionary<string, string> dic = ChatterBotDA.LoadDictionary();
+            ChatterBotDA.AddOrUpdateDictionary(dic, "lol", "laughing");
+            ChatterBotDA.AddOrUpdateDictionary(dic, "ty", "thank you");
+
+            Assert.True(ChatterBotDA.UpdateDatabaseFromDictionary(dic));
+            dic = ChatterBotDA.LoadDictionary();
+            Assert.Equal("laughing", dic["lol"]);
+            Assert.Equal("thank you", dic["ty"]);
+
+            ChatterBotDA.DeleteFromDictionary("lol");
+            ChatterBotDA.DeleteFromDictionary("ty");
+        }
+
+        [Fact]
         public void UsersWrittenToTheTableAreRead()
         {
             using (SQLiteConnection connection = new SQLiteConnection("Data Source=ChatterBotMaster.sqlite;Version=3;"))

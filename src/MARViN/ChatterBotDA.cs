@@ -642,6 +642,11 @@ namespace MARViN
         {
             bool _result = false;
 
+            // The entries came from active rows, so each is written back as active.
+            foreach (KeyValuePair<string, string> entry in dic)
+            {
+                _result = UpdateToDictionaryDatabase(entry.Key, entry.Value, true);
+            }
 
             return _result;
         }
