@@ -42,6 +42,12 @@ namespace MARViN.Tests
             {
                 Assert.Equal("Aren't " + day + "s boring!", ChatterBotDA.DayMessage(2));
                 Assert.Equal("", ChatterBotDA.DayMessage(7));
+                HashSet<string> messages = new HashSet<string>();
+                for (int i = 0; i < 100; i++)
+                {
+                    messages.Add(ChatterBotDA.DayMessage(0));
+                }
+                Assert.True(messages.Count > 1);
             }
 
             Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), DateTime.Now.ToString(ChatterBotDA.DatabaseDateTimeFormat).Substring(0, 8));

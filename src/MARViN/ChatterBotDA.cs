@@ -690,8 +690,7 @@ namespace MARViN
 
                 if (selection == 0) //Random Selection.
                 {
-                    // A fixed seed gives the same value on every call, chosen from 0 to 3.
-                    Random _rSeed = new Random(5);
+                    Random _rSeed = new Random();
                     selection = _rSeed.Next(4);
                 }
                 switch (selection)
