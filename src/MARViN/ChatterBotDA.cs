@@ -111,7 +111,6 @@ namespace MARViN
                 m_dbConnection.Open();
                 command.ExecuteNonQuery();
 
-                // Text is the Dictionary key, so UpdateToDictionaryDatabase's REPLACE replaces a row.
                 command.CommandText = "alter table user add column speech varchar(20); " +
                     "alter table user add column speechLevel int; alter table user add column mins int; " +
                     "alter table user add column score int; alter table user add column active int; " +
