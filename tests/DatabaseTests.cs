@@ -21,6 +21,7 @@ namespace MARViN.Tests
         {
             Assert.True(fixture.Created);
             Assert.False(ChatterBotDA.CreateDatabase());
+            ChatterBotDA.CheckGreetingDatabase("Hello there");
             Assert.Throws<SQLiteException>(() => ChatterBotDA.CreateTables());
         }
 
