@@ -55,6 +55,7 @@ namespace MARViN.Tests
             }
 
             ChatterBotDA.DeleteFromGeetings("Good [TimeOfDay] commander");
+            Assert.Equal("", ChatterBotDA.randomGreeting());
             ChatterBotDA.DeleteFromGeetings("Go away");
         }
 

@@ -130,13 +130,14 @@ namespace MARViN
         {
 
             Random rndGen = new Random();
-            // An empty list makes Next(0) return 0, and indexing then throws
-            // ArgumentOutOfRangeException.
+            // An empty list, when no greeting is active or the query fails, gives an empty
+            // greeting.
             List<string> lstGreetings = GetActiveGreetings();
 
             int intRand = rndGen.Next(lstGreetings.Count);
             if (intRand == lstGreetings.Count) { intRand--; };
-            string _greeting = lstGreetings[intRand];
+            string _greeting = "";
+            if (lstGreetings.Count > 0) { _greeting = lstGreetings[intRand]; }
 
             // The placeholder is replaced everywhere it appears, such as "Good [TimeOfDay]"
             // becoming "Good evening" at 19:00.
