@@ -103,7 +103,7 @@ namespace MARViN.Tests
             {
                 connection.Open();
                 SQLiteCommand command = new SQLiteCommand("INSERT INTO user (name, level, speech, speechLevel, mins, score, active) " +
-                    "VALUES (@name, @level, @speech, 2, 90, 300, @active)", connection);
+                    "VALUES (@name, @level, @speech, 2, 90, 40000, @active)", connection);
                 foreach (string name in new[] { "zed", "amy" })
                 {
                     command.Parameters.Clear();
@@ -116,7 +116,7 @@ namespace MARViN.Tests
             }
 
             User amy = ChatterBotDA.GetUser("amy");
-            Assert.Equal(new object[] { "amy", "AMY", 4, 2, 90, 300, true },
+            Assert.Equal(new object[] { "amy", "AMY", 4, 2, 90, 40000, true },
                 new object[] { amy.name, amy.spokenName, amy.userLevel, amy.speechLevel, amy.time, amy.score, amy.active });
             Assert.False(ChatterBotDA.GetUser("zed").active);
             Assert.Null(ChatterBotDA.GetUser("nobody"));

@@ -580,11 +580,10 @@ namespace MARViN
                         User user = new User();
                         user.name = Convert.ToString(r["name"]);
                         user.spokenName = Convert.ToString(r["speech"]);
-                        // Int16 limits values to -32768..32767, and a larger value throws.
                         user.userLevel = Convert.ToInt16(r["level"]);
                         user.speechLevel = Convert.ToInt16(r["speechLevel"]);
-                        user.time = Convert.ToInt16(r["mins"]);
-                        user.score = Convert.ToInt16(r["score"]);
+                        user.time = Convert.ToInt32(r["mins"]);
+                        user.score = Convert.ToInt32(r["score"]);
                         int active = Convert.ToInt16(r["active"]);
                         user.active = false;
                         if (active == 1) { user.active = true; };
