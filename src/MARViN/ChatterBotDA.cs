@@ -550,6 +550,7 @@ namespace MARViN
                 catch (Exception ex)
                 {
                     string _e = ex.Message;
+                    _userData = null;
                     //Eat Error
                 }
                 finally
