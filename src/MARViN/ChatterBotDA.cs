@@ -35,8 +35,8 @@ namespace MARViN
         private static string filename = "ChatterBotMaster.sqlite";
         private static string strConn = "Data Source=ChatterBotMaster.sqlite;Version=3;";
         /// <summary>
-        /// Each method below sets this shared field to a connection of its own inside a using block,
-        /// so between calls it refers to a disposed connection.
+        /// Most methods below overwrite this shared field with their own connection inside a using
+        /// block, so afterwards it refers to a disposed connection.
         /// </summary>
         private static SQLiteConnection m_dbConnection = new SQLiteConnection(strConn);
         protected DataSet ds;
