@@ -74,11 +74,7 @@ namespace MARViN
         public static DateTime GetDayStartTime(DateTime Day)
         {
             // The result is the current moment, whatever Day is passed.
-            DayOfWeek activeDay = Day.DayOfWeek;
-            DateTime _currentStart = DateTime.Now;
-
-
-            return _currentStart;
+            return DateTime.Now;
 
         }
 
@@ -143,8 +139,7 @@ namespace MARViN
             // becoming "Good evening" at 19:00.
             if (_greeting.Contains("[TimeOfDay]"))
             {
-                var _replace = _greeting.Replace("[TimeOfDay]", ChatterBotDA.GetTimeOfDay());
-                _greeting = _replace;
+                _greeting = _greeting.Replace("[TimeOfDay]", ChatterBotDA.GetTimeOfDay());
             }
 
             return _greeting;
@@ -389,8 +384,7 @@ namespace MARViN
 
             // Lowering again drops any capitals the speech values brought in. For example, "hi
             // cmdr" becomes "hi  commander ", with the surrounding spaces kept.
-            string _transformString = ret.ToLower().Replace(("cmdr"), " commander ");
-            ret = _transformString;
+            ret = ret.ToLower().Replace("cmdr", " commander ");
 
             return ret;
         }
@@ -547,9 +541,8 @@ namespace MARViN
                         if ((int)r["active"] == 1) { _userData.active = true; };
                     }
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string _e = ex.Message;
                     _userData = null;
                     //Eat Error
                 }
@@ -627,7 +620,7 @@ namespace MARViN
                     {
                         // Keys are lowered, so "Cmdr" and "cmdr" collide. The duplicate Add throws
                         // and is swallowed, so the first row read keeps the key.
-                        _DictionaryData.Add((_text.ToLower()), (string)r["speech"]);
+                        _DictionaryData.Add(_text.ToLower(), _Speech);
                     }
                     catch { /*Eat error*/ }
 
@@ -670,8 +663,7 @@ namespace MARViN
         {
             // The enum name is the English day, such as "Monday", and callers pluralise it by
             // appending "s".
-            var _dayOfTheWeek = DateTime.Now.DayOfWeek.ToString();
-            return _dayOfTheWeek;
+            return DateTime.Now.DayOfWeek.ToString();
         }
 
         public static string DayMessage(int selection)
@@ -761,11 +753,7 @@ namespace MARViN
         public static DateTime GetDayEndTime(DateTime Day)
         {
             // The result is the current moment, whatever Day is passed.
-            DayOfWeek activeDay = Day.DayOfWeek;
-            DateTime _currentStart = DateTime.Now;
-
-
-            return _currentStart;
+            return DateTime.Now;
 
         }
     }
