@@ -682,8 +682,8 @@ namespace MARViN
 
                 if (selection == 0) //Random Selection.
                 {
-                    Random _rSeed = new Random();
-                    selection = _rSeed.Next(4);
+                    Random rndGen = new Random();
+                    selection = rndGen.Next(4);
                 }
                 switch (selection)
                 {
